@@ -65,7 +65,7 @@ namespace Example
 
         private static Dictionary<string, string> Fields(IEnumerable<string> pairs)
         {
-            return pairs.Select(pair => pair.Split('=')).ToDictionary(pair => pair[0], pair => pair[1]);
+            return pairs.Select(pair => pair.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
         }
     }
 }
