@@ -1,10 +1,10 @@
 /*
  * Backs the admin form that edits one connection's login. Before each render it fills the inputs
  * from stored credentials. On save it checks the fields, confirms the login with the email service
- * and stores the result. SaveClick and SetData share the currentCrendentials field. Web Forms
+ * and stores the result. SaveClick and SetData share the currentCredentials field. Web Forms
  * raises the click handler before PreRender, so a save postback builds or edits that object first,
  * and SetData may then reload it from storage. HasValidFields, IsNewCredentials and
- * IsCurrentCrendentialsModified decide whether anything is sent to the service and manager at all.
+ * IsCurrentCredentialsModified decide whether anything is sent to the service and manager at all.
  */
 using Episerver.Marketing.Connector.Framework;
 using Episerver.Marketing.Connector.Framework.Data;
@@ -24,7 +24,7 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
     {
         /// <summary>
         /// Dictionary keys for the email, password and account name. SaveClick writes values under
-        /// these keys, and SetData and IsCurrentCrendentialsModified read them back, so every use
+        /// these keys, and SetData and IsCurrentCredentialsModified read them back, so every use
         /// must agree on the same three strings.
         /// </summary>
         readonly string username = "username";
@@ -34,7 +34,7 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
         /// Holds the credentials being edited. It stays null until loaded or built, and
         /// IsNewCredentials reads null as "not yet saved".
         /// </summary>
-        private ConnectorCredentials currentCrendentials;
+        private ConnectorCredentials currentCredentials;
 
         #region
         protected HtmlGenericControl controlDescription;
@@ -90,7 +90,7 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
                 {
                     bool credentialProcessed = false;
                     // HasValidFields has already required a non-empty email. So when this returns
-                    // false, currentCrendentials is not null, and the modification check below can
+                    // false, currentCredentials is not null, and the modification check below can
                     // safely read it.
                     if (IsNewCredentials())
                     {
@@ -103,7 +103,7 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
 
                         // The new object replaces the field. It takes its name from the form and
                         // both ids from the current connector.
-                        currentCrendentials = new ConnectorCredentials
+                        currentCredentials = new ConnectorCredentials
                         {
                             ConnectorName = uxConnectorName.Text,
                             ConnectorId = Connector.Id,
@@ -112,12 +112,12 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
                         };
                         credentialProcessed = true;
                     }
-                    else if (IsCurrentCrendentialsModified())
+                    else if (IsCurrentCredentialsModified())
                     {
                         // Update the current credentials
-                        currentCrendentials.CredentialFields[username] = uxEmail.Text;
-                        currentCrendentials.CredentialFields[password] = uxPassword.Text;
-                        currentCrendentials.CredentialFields[listName] = uxAccountName.Text;
+                        currentCredentials.CredentialFields[username] = uxEmail.Text;
+                        currentCredentials.CredentialFields[password] = uxPassword.Text;
+                        currentCredentials.CredentialFields[listName] = uxAccountName.Text;
                         credentialProcessed = true;
                     }
 
@@ -129,12 +129,12 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
                         var connector = new DelivraConnector();
                         // The login is checked with the service before anything is stored. If the
                         // check fails, the edited object is kept but not saved.
-                        if (connector.ValidateCredentials(currentCrendentials))
+                        if (connector.ValidateCredentials(currentCredentials))
                         {
                             var manager = new MarketingConnectorManager();
                             // base.SaveClick runs only after the manager reports a successful
                             // save.
-                            if (manager.SaveConnectorCredentials(currentCrendentials))
+                            if (manager.SaveConnectorCredentials(currentCredentials))
                             {
                                 pStatusMessage.InnerText = LocalizationService.Current.GetString("/episerver/delivra/admin/savesuccessfull");
                                 pStatusMessage.Visible = true;
@@ -190,10 +190,10 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
             // earlier in this request, or stays null, and the form is labelled as a new connector.
             if (connector.InstanceId != Guid.Empty)
             {
-                currentCrendentials = manager.GetConnectorCredentials(connector.Id.ToString(), connector.InstanceId.ToString());
+                currentCredentials = manager.GetConnectorCredentials(connector.Id.ToString(), connector.InstanceId.ToString());
             }
 
-            if (currentCrendentials != null)
+            if (currentCredentials != null)
             {
                 if (IsPostBack)
                 {
@@ -203,19 +203,19 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
                         uxConnectorName.Text = connector.Name;
                     }
 
-                    if (string.IsNullOrEmpty(uxEmail.Text) || uxEmail.Text == currentCrendentials.CredentialFields[username].ToString())
+                    if (string.IsNullOrEmpty(uxEmail.Text) || uxEmail.Text == currentCredentials.CredentialFields[username].ToString())
                     {
-                        uxEmail.Text = currentCrendentials.CredentialFields[username].ToString();
+                        uxEmail.Text = currentCredentials.CredentialFields[username].ToString();
                     }
 
-                    if (string.IsNullOrEmpty(uxPassword.Text) || uxPassword.Text == currentCrendentials.CredentialFields[password].ToString())
+                    if (string.IsNullOrEmpty(uxPassword.Text) || uxPassword.Text == currentCredentials.CredentialFields[password].ToString())
                     {
-                        uxPassword.Text = currentCrendentials.CredentialFields[password].ToString();
+                        uxPassword.Text = currentCredentials.CredentialFields[password].ToString();
                     }
 
-                    if (string.IsNullOrEmpty(uxAccountName.Text) || uxAccountName.Text == currentCrendentials.CredentialFields[listName].ToString())
+                    if (string.IsNullOrEmpty(uxAccountName.Text) || uxAccountName.Text == currentCredentials.CredentialFields[listName].ToString())
                     {
-                        uxAccountName.Text = currentCrendentials.CredentialFields[listName].ToString();
+                        uxAccountName.Text = currentCredentials.CredentialFields[listName].ToString();
                     }
 
                     // The description follows the typed name and falls back to the connector's
@@ -232,10 +232,10 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
                 else
                 {
                     // Initial load; populate the form from the saved credentials
-                    uxConnectorName.Text = currentCrendentials.ConnectorName;
-                    uxEmail.Text = currentCrendentials.CredentialFields[username].ToString();
-                    uxPassword.Text = currentCrendentials.CredentialFields[password].ToString();
-                    uxAccountName.Text = currentCrendentials.CredentialFields[listName].ToString();
+                    uxConnectorName.Text = currentCredentials.ConnectorName;
+                    uxEmail.Text = currentCredentials.CredentialFields[username].ToString();
+                    uxPassword.Text = currentCredentials.CredentialFields[password].ToString();
+                    uxAccountName.Text = currentCredentials.CredentialFields[listName].ToString();
                     controlDescription.InnerText = LocalizationService.Current.GetString("/episerver/delivra/admin/controldescription") + " " + connector.Name;
                 }
             }
@@ -303,14 +303,14 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
         /// Determine if the current credentials were modified by user.
         /// </summary>
         /// <returns>true if credentials were modified</returns>
-        private bool IsCurrentCrendentialsModified()
+        private bool IsCurrentCredentialsModified()
         {
             // Each stored value is compared as a string with the current input, and any one of the
             // three differing counts as modified. The connector name is not part of this
             // comparison.
-            return currentCrendentials.CredentialFields[username].ToString() != uxEmail.Text ||
-                   currentCrendentials.CredentialFields[password].ToString() != uxPassword.Text ||
-                   currentCrendentials.CredentialFields[listName].ToString() != uxAccountName.Text;
+            return currentCredentials.CredentialFields[username].ToString() != uxEmail.Text ||
+                   currentCredentials.CredentialFields[password].ToString() != uxPassword.Text ||
+                   currentCredentials.CredentialFields[listName].ToString() != uxAccountName.Text;
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace Episerver.Marketing.Connector.Delivra.Views.Admin
         private bool IsNewCredentials()
         {
             // Null alone is not enough; an empty email box also makes this return false.
-            return currentCrendentials == null &&
+            return currentCredentials == null &&
                 !string.IsNullOrEmpty(uxEmail.Text);
         }
     }
